@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 using System.Web.UI.WebControls;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.WebControls;
 using System.Security.Permissions;
 using System.Xml.XPath;
 using System.Xml.Xsl;
