@@ -168,7 +168,7 @@ namespace ConnectedPageViewer
                             //for Links List, only take the part before the comma
                             fieldValue = fieldValue.Substring(0, fieldValue.IndexOf(","));
                         tmpURL = tmpURL.Replace("{" + rowFieldDisplayNames[i] + "}", fieldValue.Trim());
-                        tmpURL = tmpURL.Replace("{" + i + "}", fieldValue.ToString().Trim());
+                        tmpURL = tmpURL.Replace("{" + i + "}", fieldValue.Trim());
                     }
                 }
                 catch (Exception) { tmpURL = ""; }
